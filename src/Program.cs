@@ -71,7 +71,7 @@ namespace ConsoleApp1
                     {
                         // The output keeps the base name in the same folder, so an existing file
                         // with that name is overwritten.
-                        string newPath = rootPath + "\\" + Path.GetFileNameWithoutExtension(filePath) + "." + extension;
+                        string newPath = Path.Combine(rootPath, Path.GetFileNameWithoutExtension(filePath) + "." + extension);
                         image.Write(newPath);
                     }
                     Console.WriteLine("Conversion successed");
@@ -88,7 +88,7 @@ namespace ConsoleApp1
                     {
                         using (var image = new MagickImage(filePath))
                         {
-                            string newPath = rootPath + "\\" + Path.GetFileNameWithoutExtension(filePath) + "." + extension;
+                            string newPath = Path.Combine(rootPath, Path.GetFileNameWithoutExtension(filePath) + "." + extension);
                             // With a 10% fuzz, near-white pixels also become transparent, not only
                             // exact white.
                             image.ColorFuzz = new Percentage(10);
